@@ -560,7 +560,6 @@ internal sealed class TacticalCamPanel : MonoBehaviour
             // Marks this slider as the drag owner, so later events reach it even after the cursor
             // leaves its area.
             _arrastando = id;
-            evento.Use();
         }
 
         // While another slider or the window owns the drag, this one returns its value unchanged.

@@ -79,7 +79,7 @@ public sealed class TacticalCamPlugin : BasePlugin
             Idioma.Jogo,
             "Idioma dos textos do painel. Jogo = português com o jogo em português, " +
             "inglês nos outros idiomas. Os botões EN e PT da barra de título gravam " +
-            "Portugues ou English aqui.");
+            "Portugues ou Ingles aqui.");
         // Textos starts with the configured language; the panel's EN and PT buttons change both
         // this entry and Textos.
         Textos.Escolhido = IdiomaDoPainel.Value;
