@@ -1,6 +1,7 @@
 /*
  * Keeps the player names facing the adjusted camera: before the names turn to the camera, the
- * adjustment is applied to it, so they face the pose that will be rendered in the same frame. The
+ * render hook's work is done for it, so they face the pose that will be rendered in the same
+ * frame, with the adjustment of the camera that is active now even on the frame of a cut. The
  * render hook then finds the pose it wrote and does not apply the adjustment again.
  */
 using FM.Match;
@@ -13,9 +14,6 @@ internal static class BillboardsPatch
 {
     private static void Prefix(PlayerNameBillboards __instance)
     {
-        if (TacticalCamOverride.CameraAjustavelAtiva)
-        {
-            TacticalCamOverride.AplicarSeAindaNaoEscrito(__instance.m_camera);
-        }
+        TacticalCamOverride.AoIniciarRender(default, __instance.m_camera);
     }
 }

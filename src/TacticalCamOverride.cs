@@ -193,7 +193,7 @@ namespace TacticalCam
         /// Hook de render: descobre a câmera ativa, troca de preset quando ela muda, doma a
         /// transmissão e aplica o ajuste.
         /// </summary>
-        private static void AoIniciarRender(ScriptableRenderContext contexto, Camera camera)
+        internal static void AoIniciarRender(ScriptableRenderContext contexto, Camera camera)
         {
             // A managed reference check only; Unity-destroyed objects are handled by the cached
             // lookups that follow.
