@@ -350,18 +350,16 @@ namespace UnityEngine
         RGBA32 = 4,
     }
 
+    // Nothing is drawn here, so a texture keeps no pixels.
     public sealed class Texture2D : Object
     {
-        private readonly Color[] _pixels;
-        private readonly int _width;
-
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
-            _width = width;
-            _pixels = new Color[width * height];
         }
 
-        public void SetPixel(int x, int y, Color color) => _pixels[y * _width + x] = color;
+        public void SetPixel(int x, int y, Color color)
+        {
+        }
 
         public void Apply()
         {

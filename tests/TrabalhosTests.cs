@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using BepInEx.Unity.IL2CPP;
 using FM.Match.Camera;
 using SI.Translation;
 using TacticalCam;
