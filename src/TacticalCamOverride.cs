@@ -4,8 +4,8 @@
  * classifies the brain's active virtual camera as tactical, broadcast or neither. When the
  * classified camera changes, EntrarNaCamera saves the open adjustment for the previous camera and
  * loads one for the new camera, either from memory or from the store. For the broadcast camera,
- * DomarTransmissao scales the game's own variation and damping values, which are captured once per
- * behaviour. AplicarSeAindaNaoEscrito then offsets position, rotation and FOV. All state is static
+ * DomarTransmissao scales the game's own variation and damping values, which are captured when a
+ * behaviour is entered and given back when it is left. AplicarSeAindaNaoEscrito then offsets position, rotation and FOV. All state is static
  * and shared between these steps, and a failure switches off the failing part for the rest of the
  * session.
  */
@@ -69,9 +69,11 @@ namespace TacticalCam
         private static TipoDeCamera _cameraAnterior = TipoDeCamera.Nenhuma;
         /// <summary>
         /// Pointer of the broadcast behaviour whose original values are held in the fields below; a
-        /// different pointer makes DomarTransmissao capture them again.
+        /// different pointer makes DomarTransmissao give them back to that behaviour and capture
+        /// the new one's.
         /// </summary>
         private static IntPtr _transmissaoGuardada;
+        private static DynamicSidelineCameraBehaviour _transmissaoDosValores;
         private static float _variacaoX, _variacaoZBase;
         private static Vector2 _variacoesZ;
         private static Vector2 _amortecimento;
@@ -347,11 +349,19 @@ namespace TacticalCam
 [MethodImpl(MethodImplOptions.NoInlining)]
         private static void DomarTransmissao(DynamicSidelineCameraBehaviour c, Ajuste ajuste)
         {
-            // Game values are captured once per behaviour instance, so scaling always starts from
-            // the originals. With m_xVariation 2, a zoom of 0.5 writes 1, and a later zoom of 1.5
-            // writes 3, not 1.5.
+            // Game values are captured when a behaviour is entered, and the behaviour being left
+            // gets them back, so scaling always starts from the originals. With m_xVariation 2, a
+            // zoom of 0.5 writes 1, and a later zoom of 1.5 writes 3, not 1.5.
             if (c.Pointer != _transmissaoGuardada)
             {
+                if (_transmissaoDosValores != null)
+                {
+                    _transmissaoDosValores.m_xVariation = _variacaoX;
+                    _transmissaoDosValores.m_zBaseVariation = _variacaoZBase;
+                    _transmissaoDosValores.m_zVariationValues = _variacoesZ;
+                    if (_composer != null) _composer.Damping = _amortecimento;
+                }
+                _transmissaoDosValores = c;
                 _transmissaoGuardada = c.Pointer;
                 _variacaoX = c.m_xVariation;
                 _variacaoZBase = c.m_zBaseVariation;
@@ -491,12 +501,17 @@ namespace TacticalCam
                 if (!AjustePorCamera.TryGetValue(CameraDoPainel, out Ajuste antigo))
                     AjustePorCamera[CameraDoPainel] = antigo = new Ajuste();
                 antigo.CopiarDe(TacticalCamPlugin.Atual);
+                ExcecaoPorCamera[CameraDoPainel] = ExcecaoDeEstadioEmUso;
             }
 
             CameraDoPainel = tipo;
             // Example in one stadium: tactical edits are saved on switching to broadcast and
             // restored on switching back to tactical.
-            if (AjustePorCamera.TryGetValue(tipo, out Ajuste novo)) TacticalCamPlugin.Atual.CopiarDe(novo);
+            if (AjustePorCamera.TryGetValue(tipo, out Ajuste novo))
+            {
+                TacticalCamPlugin.Atual.CopiarDe(novo);
+                ExcecaoDeEstadioEmUso = ExcecaoPorCamera[tipo];
+            }
             else RecarregarPreset();
         }
 
@@ -556,5 +571,7 @@ namespace TacticalCam
 
         // Um ajuste por câmera, em memória, enquanto o estádio não muda.
         private static readonly Dictionary<TipoDeCamera, Ajuste> AjustePorCamera = new Dictionary<TipoDeCamera, Ajuste>();
+        // E se o ajuste guardado de cada câmera veio da exceção do estádio.
+        private static readonly Dictionary<TipoDeCamera, bool> ExcecaoPorCamera = new Dictionary<TipoDeCamera, bool>();
     }
 }

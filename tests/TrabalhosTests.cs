@@ -8,6 +8,7 @@ using System.Linq;
 using FM.Match.Camera;
 using SI.Translation;
 using TacticalCam;
+using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -120,6 +121,20 @@ public sealed class TrabalhosTests
 
         _jogo.Slider(Textos.ZoomAutomatico, 1f);
         Jogo.Perto(4f, s.m_xVariation);
+
+        // Indo a outra camera de transmissao e voltando, o zoom parte de novo dos valores do jogo.
+        var outra = new GameObject("Outra transmissao").AddComponent<CinemachineVirtualCameraBase>();
+        var sOutra = outra.gameObject.AddComponent<DynamicSidelineCameraBehaviour>();
+        sOutra.m_xVariation = 6f;
+        _jogo.Slider(Textos.ZoomAutomatico, 0.5f);
+        var cerebro = _jogo.Partida.Director.m_brain;
+        cerebro.ActiveVirtualCamera = outra;
+        _jogo.Quadros(1);
+        Jogo.Perto(3f, sOutra.m_xVariation);
+        cerebro.ActiveVirtualCamera = _jogo.Partida.Broadcast;
+        _jogo.Quadros(1);
+        Jogo.Perto(2f, s.m_xVariation);
+        UnityEngine.Object.Destroy(outra.gameObject);
     }
 
     [Fact]
