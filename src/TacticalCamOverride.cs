@@ -5,9 +5,9 @@
  * classified camera changes, EntrarNaCamera saves the open adjustment for the previous camera and
  * loads one for the new camera, either from memory or from the store. For the broadcast camera,
  * DomarTransmissao scales the game's own variation and damping values, which are captured when a
- * behaviour is entered and given back when it is left. AplicarSeAindaNaoEscrito then offsets position, rotation and FOV. All state is static
- * and shared between these steps, and a failure switches off the failing part for the rest of the
- * session.
+ * behaviour is entered and given back when it is left. AplicarSeAindaNaoEscrito then offsets
+ * position, rotation and FOV. All state is static and shared between these steps, and a failure
+ * switches off the failing part for the rest of the session.
  */
 using System;
 using System.Collections.Generic;
