@@ -346,7 +346,7 @@ namespace TacticalCam
 
         // O zoom automático multiplica as variações do cinegrafista; a suavidade multiplica o
         // amortecimento do composer de rotação. Os valores do jogo são guardados por câmera.
-[MethodImpl(MethodImplOptions.NoInlining)]
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void DomarTransmissao(DynamicSidelineCameraBehaviour c, Ajuste ajuste)
         {
             // Game values are captured when a behaviour is entered, and the behaviour being left
@@ -366,8 +366,8 @@ namespace TacticalCam
                 _variacaoX = c.m_xVariation;
                 _variacaoZBase = c.m_zBaseVariation;
                 _variacoesZ = c.m_zVariationValues;
-                CinemachineRotationComposer ini = c.m_rotationComposer;
-                _composer = ini != null ? ini : null;
+                CinemachineRotationComposer composer = c.m_rotationComposer;
+                _composer = composer != null ? composer : null;
                 _amortecimento = _composer != null ? _composer.Damping : Vector2.zero;
                 TacticalCamPlugin.Registro.LogInfo(_composer != null
                     ? "Transmissão: amortecimento do jogo " + _amortecimento.x + " / " + _amortecimento.y + "."
@@ -377,17 +377,17 @@ namespace TacticalCam
                 _zoomAplicado = _suavidadeAplicada = -1f;
             }
             float zoom = ajuste.ZoomAutomatico;
-            float suavidadeH = ajuste.Suavidade;
-            if (zoom == _zoomAplicado && suavidadeH == _suavidadeAplicada) return;
+            float suavidade = ajuste.Suavidade;
+            if (zoom == _zoomAplicado && suavidade == _suavidadeAplicada) return;
 
             c.m_xVariation = _variacaoX * zoom;
             c.m_zBaseVariation = _variacaoZBase * zoom;
             c.m_zVariationValues = new Vector2(_variacoesZ.x * zoom, _variacoesZ.y * zoom);
             // Without a rotation composer, only the zoom part takes effect.
             if (_composer != null)
-                _composer.Damping = new Vector2(_amortecimento.x * suavidadeH, _amortecimento.y * suavidadeH);
+                _composer.Damping = new Vector2(_amortecimento.x * suavidade, _amortecimento.y * suavidade);
             _zoomAplicado = zoom;
-            _suavidadeAplicada = suavidadeH;
+            _suavidadeAplicada = suavidade;
         }
 
         /// <summary>
@@ -426,8 +426,8 @@ namespace TacticalCam
             if (ajuste.GiroGraus != 0f) q = Multiplicar(DeAnguloEEixo(ajuste.GiroGraus, 0f, 1f, 0f), q);
             if (ajuste.InclinacaoGraus != 0f)
             {
-                Girar(q, 1f, 0f, 0f, out float hx, out float hy, out float hz);
-                q = Multiplicar(DeAnguloEEixo(ajuste.InclinacaoGraus, hx, hy, hz), q);
+                Girar(q, 1f, 0f, 0f, out float ex, out float ey, out float ez);
+                q = Multiplicar(DeAnguloEEixo(ajuste.InclinacaoGraus, ex, ey, ez), q);
             }
 
             t.position = p;
