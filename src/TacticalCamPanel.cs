@@ -36,8 +36,7 @@ internal sealed class TacticalCamPanel : MonoBehaviour
     // A area que sobra acima do corpo: o titulo e os botoes de idioma.
     private const float AlturaCabecalho = 44f;
     /// <summary>
-    /// Inner padding on both sides, also reused as the height of slider hit areas and button labels
-    /// and as one row step.
+    /// Inner padding on both sides of the panel.
     /// </summary>
     private const float Margem = 18f;
     // Distancia entre as bordas da tela e o painel.
@@ -290,18 +289,18 @@ internal sealed class TacticalCamPanel : MonoBehaviour
 
         // BotaoDeIdioma reports a click only for the inactive language, so clicking the current
         // one does nothing.
-        if (BotaoDeIdioma(new Rect(_x + Largura - 104f, _y + 13f, 28f, Margem), "EN", Textos.Ingles, evento))
+        if (BotaoDeIdioma(new Rect(_x + Largura - 104f, _y + 13f, 28f, 18f), "EN", Textos.Ingles, evento))
         {
             DefinirIdioma(ingles: true);
         }
-        if (BotaoDeIdioma(new Rect(_x + Largura - 72f, _y + 13f, 28f, Margem), "PT", !Textos.Ingles, evento))
+        if (BotaoDeIdioma(new Rect(_x + Largura - 72f, _y + 13f, 28f, 18f), "PT", !Textos.Ingles, evento))
         {
             DefinirIdioma(ingles: false);
         }
 
         // Returning right after closing skips the rest of the panel for this event; Alternar can
         // enable it again.
-        var fechar = new Rect(_x + Largura - 36f, _y + 12f, 22f, MargemDaBorda);
+        var fechar = new Rect(_x + Largura - 36f, _y + 12f, 22f, 20f);
         GUI.Label(fechar, "X", _textoCentro);
         if (Clicou(fechar, evento))
         {
@@ -328,7 +327,7 @@ internal sealed class TacticalCamPanel : MonoBehaviour
             new Rect(x + 8, y + 8, 7, 7),
             TacticalCamOverride.CameraAjustavelAtiva ? _caixaDestaque : _caixaTrilho);
         GUI.Label(new Rect(x + 22, y + 3, larguraLinha - 30, 16), NomeDaCamera(), _textoCorpo);
-        y += MargemDaBorda + 14;
+        y += 34f;
 
         GUI.Label(new Rect(x, y, larguraLinha, 14), Textos.SecaoCamera, _textoSecao);
         y += 22f;
@@ -344,7 +343,7 @@ internal sealed class TacticalCamPanel : MonoBehaviour
         ajuste.FovGraus = Slider(4, x, ref y, larguraLinha, Textos.Zoom, ajuste.FovGraus, -25f, 25f, "g", evento, neutro: 0f);
 
         GUI.Label(new Rect(x, y, larguraLinha, 16), Textos.DicaInclinacao, _textoApagado);
-        y += Margem;
+        y += 18f;
         GUI.Label(new Rect(x, y, larguraLinha, 16), Textos.DicaCliqueDuplo, _textoApagado);
         y += 28f;
 
@@ -406,22 +405,21 @@ internal sealed class TacticalCamPanel : MonoBehaviour
         Preencher(new Rect(x, y, larguraLinha, 1f), _caixaTrilho);
         y += 12;
 
-        var estado = LinhaDeEstado(estadio);
-        GUI.Label(new Rect(x, y, larguraLinha, 16), estado, _textoApagado);
-        y += MargemDaBorda;
+        GUI.Label(new Rect(x, y, larguraLinha, 16), LinhaDeEstado(estadio), _textoApagado);
+        y += 20f;
 
         // The message stays visible for the 4 seconds set by Avisar.
         if (Time.realtimeSinceStartup < _mensagemAte)
         {
             GUI.Label(new Rect(x, y, larguraLinha, 16), _mensagem, _textoCorpo);
-            y += MargemDaBorda;
+            y += 20f;
         }
 
         GUI.Label(
             new Rect(x, y, larguraLinha, 16),
             Textos.Rodape(TacticalCamPlugin.TeclaPainel.Value.ToString()),
             _textoApagado);
-        y += Margem;
+        y += 18f;
 
         // Final y minus the top plus 16 px of bottom padding becomes the height for the next pass,
         // so the panel grows or shrinks when the broadcast section or a message appears.
@@ -514,13 +512,13 @@ internal sealed class TacticalCamPanel : MonoBehaviour
 
         GUI.Label(new Rect(x, y, largura - 70f, 16f), rotulo, _textoCorpo);
         GUI.Label(new Rect(x + largura - 70f, y, 70f, 16f), texto, _textoValor);
-        y += MargemDaBorda;
+        y += 20f;
 
         // A area de clique e mais larga e mais alta que o trilho desenhado.
         var trilho = new Rect(x, y + 7f, largura, 3f);
         // The hit area reaches 6 px past each end of the track, so clicks just beyond the ends
         // still clamp to 0 or 1 below.
-        var area = new Rect(x - 6f, y, largura + 12f, Margem);
+        var area = new Rect(x - 6f, y, largura + 12f, 18f);
         // Each slider consumes 20 + 26 = 46 px of height through the ref parameter, so callers
         // simply stack them.
         y += 26f;
@@ -600,13 +598,13 @@ internal sealed class TacticalCamPanel : MonoBehaviour
         if (!habilitado)
         {
             Preencher(area, _caixaCampo);
-            GUI.Label(new Rect(area.x, area.y + 5f, area.width, Margem), rotulo, _textoCentroApagado);
+            GUI.Label(new Rect(area.x, area.y + 5f, area.width, 18f), rotulo, _textoCentroApagado);
             return false;
         }
 
         // Highlighted while the cursor is over it, on whatever event is current.
         Preencher(area, Sobre(area, evento) ? _caixaRealce : _caixaCampo);
-        GUI.Label(new Rect(area.x, area.y + 5f, area.width, Margem), rotulo, _textoCentro);
+        GUI.Label(new Rect(area.x, area.y + 5f, area.width, 18f), rotulo, _textoCentro);
         return Clicou(area, evento);
     }
 
